@@ -74,7 +74,7 @@ namespace Pelrotix.ReactiveViewModel.Tests
         }
 
         [Fact]
-        public void LazyCommandsRunAndAreDisposedWithTheViewModel()
+        public async Task LazyCommandsRunAndAreDisposedWithTheViewModel()
         {
             var viewModel = new ViewModel();
             var canExecute = new Subject<bool>();
@@ -103,8 +103,8 @@ namespace Pelrotix.ReactiveViewModel.Tests
             commands[0].Execute();
             commands[2].Execute();
             typed.Execute("typed");
-            asyncCommand.ExecuteAsync().Wait();
-            asyncTyped.ExecuteAsync("async typed").Wait();
+            await asyncCommand.ExecuteAsync();
+            await asyncTyped.ExecuteAsync("async typed");
             Assert.Equal(new[] { "action", "observable", "typed", "async", "async typed" }, runs);
 
             var completed = 0;
@@ -113,8 +113,8 @@ namespace Pelrotix.ReactiveViewModel.Tests
             viewModel.Dispose();
             Assert.Equal(5, completed);
             runs.Clear();
-            asyncCommand.ExecuteAsync().Wait();
-            asyncTyped.ExecuteAsync("after dispose").Wait();
+            await asyncCommand.ExecuteAsync();
+            await asyncTyped.ExecuteAsync("after dispose");
             Assert.Empty(runs);
         }
 
