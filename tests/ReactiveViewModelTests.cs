@@ -88,6 +88,7 @@ namespace Pelrotix.ReactiveViewModel.Tests
             };
             var typed = viewModel.LazyReactiveCommand<string>(canExecute, false, x => runs.Add(x), "E");
             var asyncCommand = viewModel.LazyReactiveCommand(() => { runs.Add("async"); return Task.CompletedTask; }, "F");
+            var asyncObserving = viewModel.LazyReactiveCommand(canExecute, () => { runs.Add("async observable"); return Task.CompletedTask; }, "H");
             var asyncTyped = viewModel.LazyReactiveCommand<string>(canExecute, x => { runs.Add(x); return Task.CompletedTask; }, "G");
 
             Assert.Same(commands[0], viewModel.LazyReactiveCommand(() => runs.Add("again"), "A"));
@@ -104,8 +105,9 @@ namespace Pelrotix.ReactiveViewModel.Tests
             commands[2].Execute();
             typed.Execute("typed");
             await asyncCommand.ExecuteAsync();
+            await asyncObserving.ExecuteAsync();
             await asyncTyped.ExecuteAsync("async typed");
-            Assert.Equal(new[] { "action", "observable", "typed", "async", "async typed" }, runs);
+            Assert.Equal(new[] { "action", "observable", "typed", "async", "async observable", "async typed" }, runs);
 
             var completed = 0;
             commands.ForEach(x => x.Subscribe(_ => { }, () => completed++));
@@ -114,6 +116,7 @@ namespace Pelrotix.ReactiveViewModel.Tests
             Assert.Equal(5, completed);
             runs.Clear();
             await asyncCommand.ExecuteAsync();
+            await asyncObserving.ExecuteAsync();
             await asyncTyped.ExecuteAsync("after dispose");
             Assert.Empty(runs);
         }

@@ -46,7 +46,7 @@ namespace Pelrotix.ReactiveViewModel
         public static ReadOnlyReactiveProperty<TValue> ToReadOnlyReactiveProperty<TSource, TValue>(this TSource source, Expression<Func<TSource, TValue>> propertySelector)
             where TSource : INotifyPropertyChanged
         {
-            return source.ObserveProperty(propertySelector).ToReadOnlyReactiveProperty();
+            return source.ToReadOnlyReactiveProperty(propertySelector, x => x);
         }
 
         public static ReadOnlyReactiveProperty<TConverted> ToReadOnlyReactiveProperty<TSource, TValue, TConverted>(this TSource source, Expression<Func<TSource, TValue>> propertySelector, Func<TValue, TConverted> valueConverter)
