@@ -69,6 +69,11 @@ namespace Pelrotix.ReactiveViewModel.Tests
             Assert.Same(first, viewModel.LazyProperty(() => new object(), "Created"));
             Assert.NotSame(first, viewModel.LazyProperty(() => new object(), "Other"));
 
+            var calls = 0;
+            Assert.Null(viewModel.LazyProperty<object>(() => { calls++; return null; }, "Empty"));
+            Assert.Null(viewModel.LazyProperty<object>(() => { calls++; return null; }, "Empty"));
+            Assert.Equal(1, calls);
+
             Assert.Throws<ArgumentNullException>(() => viewModel.LazyProperty<object>(null, "Created"));
             Assert.Throws<ArgumentNullException>(() => viewModel.LazyProperty(() => 1, null));
         }

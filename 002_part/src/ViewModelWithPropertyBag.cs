@@ -16,9 +16,9 @@ namespace Pelrotix.ReactiveViewModel
             if (newValueProvider == null) throw new ArgumentNullException(nameof(newValueProvider));
             if (propertyName == null) throw new ArgumentNullException(nameof(propertyName));
 
-            if (this.PropertyBag.TryGetValue(propertyName, out var value) && value is TValue v)
+            if (this.PropertyBag.TryGetValue(propertyName, out var value) && (value is TValue || value == null))
             {
-                return v;
+                return value is TValue v ? v : default(TValue);
             }
             else
             {
