@@ -27,8 +27,8 @@ namespace Pelrotix.ImageTweeter.ViewModels
 
         #region コンストラクタ
 
-        public MainWindowViewModel(Settings settings, ComiketSystem.ICSActionDispatcher disptcher)
-            : base(disptcher)
+        public MainWindowViewModel(Settings settings, ComiketSystem.ICSActionDispatcher dispatcher)
+            : base(dispatcher)
         {
             if (settings == null)
             {
