@@ -58,7 +58,7 @@ namespace CoreTweet
             };
         }
 
-        public static async Task<Tokens> GetTokensAsync(OAuthSession session, string oauthVerifier, CancellationToken cancellationToken)
+        public static async Task<Tokens> GetTokensAsync(OAuthSession session, string oauthVerifier, CancellationToken cancellationToken = default)
         {
             var answer = await PostAsync("/oauth/access_token", session.ConsumerKey, session.ConsumerSecret, session.RequestTokenSecret,
                 new Dictionary<string, string> { ["oauth_token"] = session.RequestToken, ["oauth_verifier"] = oauthVerifier }, cancellationToken);

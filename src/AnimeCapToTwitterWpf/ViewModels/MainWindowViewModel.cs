@@ -120,7 +120,7 @@ namespace Pelrotix.ImageTweeter.ViewModels
                     {
                         try
                         {
-                            var tokens = await OAuth.GetTokensAsync(session_, TwitterAuthPin, default(System.Threading.CancellationToken));
+                            var tokens = await OAuth.GetTokensAsync(session_, TwitterAuthPin);
                             settings_.TwitterAccessToken = tokens.AccessToken;
                             settings_.TwitterAccessTokenSecret = tokens.AccessTokenSecret;
                             settings_.IsTwitterAuthorized = true;
